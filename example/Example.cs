@@ -1,50 +1,60 @@
-// Plays the game's part: loads the module that SubModule.xml names and opens its screens.
+// Plays the game: loads the module that SubModule.xml names and opens its screens.
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Xml.Linq;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.ViewModelCollection;
+using TaleWorlds.CampaignSystem.ViewModelCollection.CharacterDeveloper;
 using TaleWorlds.Core;
 using TaleWorlds.Engine.GauntletUI;
 using TaleWorlds.Engine.Screens;
 
 Example.LoadModule();
-PartyVM party = Example.OpenPartyScreen();
-Console.WriteLine("Movable before: " + string.Join(", ", party.TransferableTroops.Select(troop => troop.Name)));
+var party = Example.OpenPartyScreen();
+string Movable() => string.Join(", ", party.TransferableTroops.Select(troop => troop.Name));
+Console.WriteLine("Movable before: " + Movable());
 Example.Raise(TutorialContexts.PartyScreen);
-Console.WriteLine("Movable after: " + string.Join(", ", party.TransferableTroops.Select(troop => troop.Name)));
+Console.WriteLine("Movable after: " + Movable());
+foreach (var entry in Example.OpenCharacterScreen().HeroList)
+{
+    entry.UnspentCharacterPoints = 1;
+    Console.WriteLine($"{entry.Hero.Name}: {entry.GetType().Name}, 4 focus: {entry.CanAddFocusToSkillWithFocusAmount(4)}, 5 focus: {entry.CanAddFocusToSkillWithFocusAmount(5)}");
+}
 
 public static class Example
 {
     public static void LoadModule()
     {
-        string folder = AppContext.BaseDirectory;
-        XElement manifest = XElement.Load(Path.Combine(folder, "SubModule.xml"));
+        var manifest = XElement.Load(AppContext.BaseDirectory + "SubModule.xml");
         string Value(string name) => (string)manifest.Descendants(name).First().Attribute("value");
-        Assembly dll = Assembly.LoadFrom(Path.Combine(folder, Value("DLLName")));
-        MBSubModuleBase module = (MBSubModuleBase)dll.CreateInstance(Value("SubModuleClassType"));
+        var module = (MBSubModuleBase)System.Reflection.Assembly.LoadFrom(AppContext.BaseDirectory + Value("DLLName")).CreateInstance(Value("SubModuleClassType"));
         module.OnSubModuleLoad();
-        Game.Current = new Game();
-        module.OnGameStart(Game.Current, new CampaignGameStarter());
+        module.OnGameStart(Game.Current = new Game(), new CampaignGameStarter());
     }
 
     public static PartyVM OpenPartyScreen(string movieName = "PartyScreen")
     {
-        CharacterObject scout = Hero("Scout"), mainLeader = Hero("Main leader"), clanLeader = Hero("Clan leader");
+        CharacterObject scout = Hero("Scout"), surgeon = Hero("Surgeon"), mainLeader = Hero("Main leader"), clanLeader = Hero("Clan leader");
         PartyScreenManager.PartyScreenLogic = new PartyScreenLogic
         {
             LeftPartyLeader = mainLeader,
             RightPartyLeader = clanLeader,
             LeftOwnerParty = new PartyBase { MobileParty = new MobileParty { EffectiveScout = scout.HeroObject }, Troops = { mainLeader, scout, new CharacterObject { Name = "Recruit" } } },
-            RightOwnerParty = new PartyBase { MobileParty = new MobileParty(), Troops = { clanLeader, Hero("Free hero") } }
+            RightOwnerParty = new PartyBase { MobileParty = new MobileParty { EffectiveSurgeon = surgeon.HeroObject }, Troops = { clanLeader, surgeon, Hero("Free hero") } }
         };
         PartyScreenManager.Instance.CurrentMode = PartyScreenMode.TroopsManage;
-        PartyVM party = new PartyVM();
+        var party = new PartyVM();
         ScreenManager.FocusedLayer = new GauntletLayer();
-        ((GauntletLayer)ScreenManager.FocusedLayer).LoadMovie(movieName, party);
+        ScreenManager.FocusedLayer.LoadMovie(movieName, party);
         return party;
+    }
+
+    public static CharacterDeveloperVM OpenCharacterScreen()
+    {
+        var developer = new CharacterDeveloperVM(new Hero { Name = "Ana" }, new Hero { Name = "Borin" });
+        ScreenManager.FocusedLayer.LoadMovie("CharacterDeveloper", developer);
+        Raise(TutorialContexts.CharacterScreen);
+        return developer;
     }
 
     public static void Raise(TutorialContexts context) => Game.Current.EventManager.TriggerEvent(new TutorialContextChangedEvent { NewContext = context });

@@ -30,6 +30,7 @@ namespace CompanionManagement
         public override void RegisterEvents()
         {
             Game.Current.EventManager.RegisterEvent<TutorialContextChangedEvent>(InjectScreenManageTroopDelegate);
+            Game.Current.EventManager.RegisterEvent<TutorialContextChangedEvent>(InjectCharacterVM);
         }
 
         public override void SyncData(IDataStore dataStore)
@@ -144,11 +145,9 @@ namespace CompanionManagement
 
 
         /// <summary>
-        /// Declared with new, so it hides the base method only for calls made through a
-        /// UCCharacterVM reference. A call through a CharacterVM reference still runs the base
-        /// version.
+        /// Overrides the base method, so the screen, which holds CharacterVM entries, uses this rule.
         /// </summary>
-        public new bool CanAddFocusToSkillWithFocusAmount(int currentFocusAmount)
+        public override bool CanAddFocusToSkillWithFocusAmount(int currentFocusAmount)
         {
             // Focus is allowed only while the skill holds fewer than five points and at least one
             // point is unspent. For example, 4 focus with 1 unspent point returns true, but 5

@@ -16,7 +16,7 @@ namespace NoHarmony
 
         public abstract void NoHarmonyLoad();
 
-        public void AddBehavior<T>() where T : CampaignBehaviorBase, new() => _behaviors.Add(typeof(T));
+        public void AddBehavior<T>() where T : CampaignBehaviorBase => _behaviors.Add(typeof(T));
 
         public override void OnSubModuleLoad()
         {

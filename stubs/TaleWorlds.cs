@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TaleWorlds.CampaignSystem;
 
 namespace TaleWorlds.Core
 {
@@ -32,7 +31,7 @@ namespace TaleWorlds.Core
     {
         public abstract void OnSubModuleLoad();
 
-        public abstract void OnGameStart(Game game, CampaignGameStarter gameStarter);
+        public abstract void OnGameStart(Game game, CampaignSystem.CampaignGameStarter gameStarter);
     }
 }
 
@@ -93,13 +92,11 @@ namespace TaleWorlds.CampaignSystem
 
         public enum PartyRosterSide { Left, Right }
 
-        public delegate bool IsTroopTransferableDelegate(CharacterObject character, TroopType type, PartyRosterSide side, PartyBase LeftOwnerParty);
-
         public PartyBase LeftOwnerParty, RightOwnerParty;
         public CharacterObject LeftPartyLeader, RightPartyLeader;
-        public IsTroopTransferableDelegate IsTroopTransferable = (character, type, side, party) => true;
+        public Func<CharacterObject, TroopType, PartyRosterSide, PartyBase, bool> IsTroopTransferable = delegate { return true; };
 
-        public void SetTroopTransferableDelegate(IsTroopTransferableDelegate isTroopTransferable) => IsTroopTransferable = isTroopTransferable;
+        public void SetTroopTransferableDelegate(Func<CharacterObject, TroopType, PartyRosterSide, PartyBase, bool> isTroopTransferable) => IsTroopTransferable = isTroopTransferable;
     }
 }
 
@@ -114,8 +111,8 @@ namespace TaleWorlds.CampaignSystem.ViewModelCollection
         private void InitializeTroopLists()
         {
             PartyScreenLogic logic = PartyScreenManager.PartyScreenLogic;
-            TransferableTroops = logic.LeftOwnerParty.Troops.Concat(logic.RightOwnerParty.Troops).Where(troop => logic.IsTroopTransferable(troop, PartyScreenLogic.TroopType.Member,
-                logic.LeftOwnerParty.Troops.Contains(troop) ? PartyScreenLogic.PartyRosterSide.Left : PartyScreenLogic.PartyRosterSide.Right, logic.LeftOwnerParty)).ToList();
+            TransferableTroops = new[] { logic.LeftOwnerParty, logic.RightOwnerParty }.SelectMany((party, side) => party.Troops.Where(troop =>
+                logic.IsTroopTransferable(troop, PartyScreenLogic.TroopType.Member, (PartyScreenLogic.PartyRosterSide)side, logic.LeftOwnerParty))).ToList();
         }
     }
 }
@@ -126,7 +123,7 @@ namespace TaleWorlds.CampaignSystem.ViewModelCollection.CharacterDeveloper
     {
         private List<CharacterDeveloper.CharacterVM> _heroList;
 
-        public CharacterDeveloperVM(List<Hero> heroes) => _heroList = heroes.Select(hero => new CharacterDeveloper.CharacterVM(hero, OnPerkSelection)).ToList();
+        public CharacterDeveloperVM(params Hero[] heroes) => _heroList = heroes.Select(hero => new CharacterDeveloper.CharacterVM(hero, OnPerkSelection)).ToList();
 
         public List<CharacterDeveloper.CharacterVM> HeroList => _heroList;
 
@@ -141,10 +138,10 @@ namespace TaleWorlds.CampaignSystem.ViewModelCollection.CharacterDeveloper
         {
             public CharacterVM(Hero hero, Action<CharacterVM> onPerkSelection) => Hero = hero;
 
-            public Hero Hero { get; }
-            public int UnspentCharacterPoints { get; set; }
+            public Hero Hero;
+            public int UnspentCharacterPoints;
 
-            public bool CanAddFocusToSkillWithFocusAmount(int currentFocusAmount) => UnspentCharacterPoints > 0;
+            public virtual bool CanAddFocusToSkillWithFocusAmount(int currentFocusAmount) => UnspentCharacterPoints > 0;
         }
     }
 }
@@ -153,7 +150,7 @@ namespace TaleWorlds.Engine.Screens
 {
     public static class ScreenManager
     {
-        public static object FocusedLayer;
+        public static GauntletUI.GauntletLayer FocusedLayer;
     }
 }
 
@@ -166,8 +163,8 @@ namespace TaleWorlds.Engine.GauntletUI
 
     public class GauntletLayer
     {
-        public List<Tuple<GauntletMovie, object>> _moviesAndDatasources = new List<Tuple<GauntletMovie, object>>();
+        public List<(GauntletMovie, object)> _moviesAndDatasources = new List<(GauntletMovie, object)>();
 
-        public void LoadMovie(string movieName, object dataSource) => _moviesAndDatasources.Add(Tuple.Create(new GauntletMovie { MovieName = movieName }, dataSource));
+        public void LoadMovie(string movieName, object dataSource) => _moviesAndDatasources.Add((new GauntletMovie { MovieName = movieName }, dataSource));
     }
 }
