@@ -54,6 +54,8 @@ namespace CompanionManagement
                 if (pair.Item1.MovieName == "CharacterDeveloper")
                     vm = (CharacterDeveloperVM)pair.Item2;
             }
+            if (vm == null)
+                return;
 
             FieldInfo fi_heroList = typeof(CharacterDeveloperVM).GetField("_heroList", BindingFlags.Instance | BindingFlags.NonPublic);
             MethodInfo mi_onPerkSelect = typeof(CharacterDeveloperVM).GetMethod("OnPerkSelection", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -145,7 +147,7 @@ namespace CompanionManagement
 
 
         /// <summary>
-        /// Overrides the base method, so the screen, which holds CharacterVM entries, uses this rule.
+        /// Overrides the base method, so the screen's CharacterVM entries use this rule.
         /// </summary>
         public override bool CanAddFocusToSkillWithFocusAmount(int currentFocusAmount)
         {

@@ -21,9 +21,7 @@ namespace NoHarmony
         public override void OnSubModuleLoad()
         {
             NoHarmonyInit();
-            Log("Init");
             NoHarmonyLoad();
-            Log("Load");
         }
 
         public override void OnGameStart(Game game, CampaignGameStarter gameStarter)

@@ -22,6 +22,7 @@ public class CompanionManagementTests
     {
         Example.LoadModule();
         Example.OpenPartyScreen();
+        Example.Raise(TutorialContexts.CharacterScreen);
         var entry = Example.OpenCharacterScreen().HeroList[1];
         Assert.Equal("Borin", Assert.IsType<UCCharacterVM>(entry).Hero.Name);
         Assert.False(entry.CanAddFocusToSkillWithFocusAmount(4));
