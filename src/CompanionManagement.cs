@@ -71,7 +71,6 @@ namespace CompanionManagement
                     );
             }
             fi_heroList.SetValue(vm, list);
-            return;
         }
         public void InjectScreenManageTroopDelegate(TutorialContextChangedEvent eve)
         {
