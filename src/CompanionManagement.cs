@@ -153,7 +153,7 @@ namespace CompanionManagement
             // Focus is allowed only while the skill holds fewer than five points and at least one
             // point is unspent. For example, 4 focus with 1 unspent point returns true, but 5
             // focus returns false.
-            return ((currentFocusAmount < 5) && (base.UnspentCharacterPoints > 0));
+            return currentFocusAmount < 5 && UnspentCharacterPoints > 0;
         }
     }
 }
