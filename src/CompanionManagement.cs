@@ -43,13 +43,13 @@ namespace CompanionManagement
             if (eve.NewContext != TutorialContexts.CharacterScreen)
                 return;
 
-            GauntletLayer ml = (GauntletLayer)ScreenManager.FocusedLayer;
+            GauntletLayer layer = (GauntletLayer)ScreenManager.FocusedLayer;
 
 
             CharacterDeveloperVM vm = null;
 
             // If several movies share the name, the last match wins. If none match, vm stays null.
-            foreach (var pair in ml._moviesAndDatasources)
+            foreach (var pair in layer._moviesAndDatasources)
             {
                 if (pair.Item1.MovieName == "CharacterDeveloper")
                     vm = (CharacterDeveloperVM)pair.Item2;
@@ -85,9 +85,9 @@ namespace CompanionManagement
             PartyScreenManager.PartyScreenLogic.SetTroopTransferableDelegate(ClanManageTroopTransferableDelegate);
 
 
-            GauntletLayer ml = (GauntletLayer)ScreenManager.FocusedLayer;
+            GauntletLayer layer = (GauntletLayer)ScreenManager.FocusedLayer;
             PartyVM vm = null;
-            foreach (var pair in ml._moviesAndDatasources)
+            foreach (var pair in layer._moviesAndDatasources)
             {
                 if (pair.Item1.MovieName == "PartyScreen")
                     vm = (PartyVM)pair.Item2;
